@@ -7,7 +7,7 @@ namespace UserManagementWebApplication
     {
         public void ConfigureServices(IServiceCollection services)
         {
-            services.AddMvc();
+            services.AddMvc().AddWebApiConventions();
         }
 
         public void Configure(IApplicationBuilder app)
