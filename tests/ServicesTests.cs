@@ -83,6 +83,10 @@ namespace UserManagementWebApplication.Tests
         {
             Assert.Equal(HttpStatusCode.OK, AddUser("Ann", "Spain", "02/01/1990", new byte[] { 1, 2, 255 }));
             Assert.Equal(HttpStatusCode.OK, AddUser("Bob", "Italy", "31/12/1985", null));
+            foreach (string picture in Directory.GetFiles(Path.Combine("Content", "pictures")))
+            {
+                new FileStream(picture, FileMode.Open, FileAccess.Read, FileShare.None).Dispose();
+            }
 
             JsonElement[] users = AllUsers();
             JsonElement ann = users[users.Length - 2], bob = users[users.Length - 1];

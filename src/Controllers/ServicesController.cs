@@ -27,7 +27,7 @@ namespace UserManagementWebApplication.Controllers
         [HttpGet]
         public IEnumerable<string> GetCountries()
         {
-            cp_UsersDataBaseContext dbContext = new cp_UsersDataBaseContext();
+            using cp_UsersDataBaseContext dbContext = new cp_UsersDataBaseContext();
             return dbContext.Country.Select(p => p.Id.ToString()).ToList();
         }
 
@@ -65,12 +65,12 @@ namespace UserManagementWebApplication.Controllers
                     IFormFile file = Request.Form.Files[0];                    
                     String fullName = Path.Combine("Content", "pictures", Path.GetRandomFileName() + Path.GetExtension(file.FileName));
                     filePath = Path.Combine(basePath, fullName);
-                    FileStream fs = new FileStream(filePath, FileMode.Create);
+                    using FileStream fs = new FileStream(filePath, FileMode.Create);
                     file.CopyTo(fs);
                     fs.Flush();
                     GC.Collect();
                 }
-                cp_UsersDataBaseContext dbContext = new cp_UsersDataBaseContext();
+                using cp_UsersDataBaseContext dbContext = new cp_UsersDataBaseContext();
                 CpUsers newUser = new CpUsers
                 {
                     UserName = (string)Request.Form["userName"],
