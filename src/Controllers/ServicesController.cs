@@ -73,9 +73,9 @@ namespace UserManagementWebApplication.Controllers
                 using cp_UsersDataBaseContext dbContext = new cp_UsersDataBaseContext();
                 CpUsers newUser = new CpUsers
                 {
-                    UserName = (string)Request.Form["userName"],
-                    UserBirthLocation = (string)Request.Form["userBirthLocation"],
-                    UserBirthDate = DateTime.ParseExact((string)Request.Form["userBirthDate"], "dd/MM/yyyy", CultureInfo.InvariantCulture),
+                    UserName = Request.Form["userName"],
+                    UserBirthLocation = Request.Form["userBirthLocation"],
+                    UserBirthDate = DateTime.ParseExact(Request.Form["userBirthDate"], "dd/MM/yyyy", CultureInfo.InvariantCulture),
                     UserPicture = filePath,
                 };
                 dbContext.CpUsers.Add(newUser);
